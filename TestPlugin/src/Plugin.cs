@@ -1,0 +1,10 @@
+namespace TestPlugin
+{
+    public class Plugin
+    {
+        public Plugin()
+        {
+            TestLibs.TestClassLib.DoSth();
+        }
+    }
+}
