@@ -1,0 +1,69 @@
+using System.IO;
+using Xunit;
+
+namespace Tests
+{
+    public class LauncherTests : IClassFixture<Parts>
+    {
+        readonly Parts parts;
+
+        public LauncherTests(Parts parts)
+        {
+            this.parts = parts;
+        }
+
+        [Fact]
+        public void TestConsoleRunsMainEntryFromLibs()
+        {
+            var dir = parts.Layout(("004_TestConsole", ""), ("003_TestLibs", "libs"));
+            var (code, output) = Parts.Run(Path.Combine(dir, "TestConsole.dll"));
+            Assert.Contains("MainEntry...", output);
+            Assert.Equal(0, code);
+        }
+
+        [Fact]
+        public void TestConsoleLoadsPluginThatSharesLoadedTestLibs()
+        {
+            var dir = parts.Layout(("004_TestConsole", ""), ("003_TestLibs", "libs"), ("TestPlugin", "plugins"));
+            var (code, output) = Parts.Run(Path.Combine(dir, "TestConsole.dll"), "one", "two");
+            Assert.Equal("MainEntry...\nTestPlugin.Plugin\nDosth...\n", output);
+            Assert.Equal(0, code);
+        }
+
+        [Fact]
+        public void TestConsoleWithoutTestLibsSaysNoLibs()
+        {
+            var dir = parts.Layout(("004_TestConsole", ""));
+            var (code, output) = Parts.Run(Path.Combine(dir, "TestConsole.dll"));
+            Assert.Contains("no libs", output);
+            Assert.Equal(255, code);
+        }
+
+        [Fact]
+        public void TestLibsBesideLauncherWinsOverLibs()
+        {
+            var dir = parts.Layout(("004_TestConsole", ""), ("001_TestLibs", ""), ("003_TestLibs", "libs"));
+            var (code, output) = Parts.Run(Path.Combine(dir, "TestConsole.dll"));
+            Assert.DoesNotContain("MainEntry...", output);
+            Assert.Equal(2, code);
+        }
+
+        [Fact]
+        public void TestConsoleWithoutMainEntryTypeFails()
+        {
+            var dir = parts.Layout(("004_TestConsole", ""));
+            File.Copy(Path.Combine(dir, "TestConsole.dll"), Path.Combine(dir, "TestLibs.dll"));
+            var (code, output) = Parts.Run(Path.Combine(dir, "TestConsole.dll"));
+            Assert.Contains("Failed find type TestLibs.MainEntry in", output);
+            Assert.Equal(255, code);
+        }
+
+        [Fact]
+        public void TestConsoleWithRefRunsMainEntry()
+        {
+            var (code, output) = Parts.Run(Path.Combine(parts.Published("002_TestConsoleWithRef"), "TestConsoleWithRef.dll"), "one", "two");
+            Assert.Contains("MainEntry...", output);
+            Assert.Equal(0, code);
+        }
+    }
+}
