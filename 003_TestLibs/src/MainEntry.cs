@@ -74,12 +74,12 @@ namespace TestLibs
                         foreach (var tp in typeList)
                         {
                             Console.WriteLine(tp.FullName);
-                            if (tp.IsClass == false || tp.IsAbstract)
+                            // Only a closed class with a public parameterless constructor can be
+                            // created; any other type is skipped.
+                            if (tp.IsClass == false || tp.IsAbstract || tp.ContainsGenericParameters || tp.GetConstructor(Type.EmptyTypes) == null)
                             {
                                 continue;
                             }
-                            // Needs a public parameterless constructor; otherwise this throws and
-                            // stops the scan.
                             Activator.CreateInstance(tp);
                         }
                     }

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
 using Xunit;
 
 namespace Tests
@@ -27,6 +29,27 @@ namespace Tests
             var dir = parts.Layout(("004_TestConsole", ""), ("003_TestLibs", "libs"), ("TestPlugin", "plugins"));
             var (code, output) = Parts.Run(Path.Combine(dir, "TestConsole.dll"), "one", "two");
             Assert.Equal("MainEntry...\nTestPlugin.Plugin\nDosth...\n", output);
+            Assert.Equal(0, code);
+        }
+
+        [Fact]
+        public void TestConsoleSkipsPluginClassesItCannotCreate()
+        {
+            var dir = parts.Layout(("004_TestConsole", ""), ("003_TestLibs", "libs"), ("TestPlugin", "plugins"));
+            Directory.CreateDirectory(Path.Combine(dir, "other"));
+            var plugin = new PersistedAssemblyBuilder(new AssemblyName("TestPlugin"), typeof(object).Assembly);
+            var module = plugin.DefineDynamicModule("TestPlugin");
+            var generic = module.DefineType("Generic", TypeAttributes.Public);
+            generic.DefineGenericParameters("T");
+            generic.DefineDefaultConstructor(MethodAttributes.Public);
+            generic.CreateType();
+            var withArgument = module.DefineType("WithArgument", TypeAttributes.Public);
+            withArgument.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { typeof(int) }).GetILGenerator().Emit(OpCodes.Ret);
+            withArgument.CreateType();
+            plugin.Save(Path.Combine(dir, "other", "TestPlugin.dll"));
+            var (code, output) = Parts.Run(Path.Combine(dir, "TestConsole.dll"));
+            Assert.Contains("Generic\nWithArgument\n", output);
+            Assert.Contains("Dosth...", output);
             Assert.Equal(0, code);
         }
 
