@@ -2,10 +2,10 @@ namespace TestConsoleWithRef
 {
     class Program
     {
-        static void Main(string[] args)
+        static int Main(string[] args)
         {
-            // Forwards the unmodified argument array; all real work happens in the library.
-            TestLibs.MainEntry.Main(args);
+            // Forwards the unmodified argument array and exits with the library's result.
+            return TestLibs.MainEntry.Main(args);
 
         }
     }   
