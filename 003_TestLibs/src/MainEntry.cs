@@ -12,7 +12,7 @@ namespace TestLibs
         {
             // Registered in the static constructor so the handler is in place before Main loads
             // the plugin and its dependencies.
-            AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(OnAssemblyResolve);
+            AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
         }
 
         static Assembly OnAssemblyResolve(object sender, ResolveEventArgs args)
@@ -25,18 +25,15 @@ namespace TestLibs
                 // loaded Foo regardless of version or key.
                 assemblyName = args.Name.Substring(0, index);
             }
-            var assembly = GetAssemblyByName(assemblyName);
 
             // Returning null lets the runtime report the load failure as usual.
-            if (assembly != null)
-                return assembly;
-            return null;
+            return GetAssemblyByName(assemblyName);
         }
 
         private static Assembly GetAssemblyByName(String assemblyName)
         {
-            var AppDomainAssemblys = AppDomain.CurrentDomain.GetAssemblies();
-            foreach (var assembly in AppDomainAssemblys)
+            var loadedAssemblies = AppDomain.CurrentDomain.GetAssemblies();
+            foreach (var assembly in loadedAssemblies)
             {
                 // Compared with culture-sensitive ignore-case rules; the first match in load order
                 // wins.
@@ -53,8 +50,8 @@ namespace TestLibs
         {
             Console.WriteLine("MainEntry...");
 
-            var exePath = typeof(MainEntry).Assembly.Location;
-            var binDir = Path.Combine(Path.GetDirectoryName(exePath));
+            var assemblyPath = typeof(MainEntry).Assembly.Location;
+            var binDir = Path.GetDirectoryName(assemblyPath);
             // When the launcher runs from a "libs" folder, the search starts one level up.
             if (Path.GetFileNameWithoutExtension(binDir) == "libs")
             {
