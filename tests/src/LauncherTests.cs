@@ -17,7 +17,7 @@ namespace Tests
         [Fact]
         public void TestConsoleRunsMainEntryFromLibs()
         {
-            var dir = parts.Layout(("004_TestConsole", ""), ("003_TestLibs", "libs"));
+            var dir = parts.Layout(("TestConsole", ""), ("TestLibs", "libs"));
             var (code, output) = Parts.Run(Path.Combine(dir, "TestConsole.dll"));
             Assert.Contains("MainEntry...", output);
             Assert.Equal(0, code);
@@ -26,7 +26,7 @@ namespace Tests
         [Fact]
         public void TestConsoleLoadsPluginThatSharesLoadedTestLibs()
         {
-            var dir = parts.Layout(("004_TestConsole", ""), ("003_TestLibs", "libs"), ("TestPlugin", "plugins"));
+            var dir = parts.Layout(("TestConsole", ""), ("TestLibs", "libs"), ("TestPlugin", "plugins"));
             var (code, output) = Parts.Run(Path.Combine(dir, "TestConsole.dll"), "one", "two");
             Assert.Equal("MainEntry...\nTestPlugin.Plugin\nDosth...\n", output);
             Assert.Equal(0, code);
@@ -35,7 +35,7 @@ namespace Tests
         [Fact]
         public void TestConsoleSkipsPluginClassesItCannotCreate()
         {
-            var dir = parts.Layout(("004_TestConsole", ""), ("003_TestLibs", "libs"), ("TestPlugin", "plugins"));
+            var dir = parts.Layout(("TestConsole", ""), ("TestLibs", "libs"), ("TestPlugin", "plugins"));
             Directory.CreateDirectory(Path.Combine(dir, "other"));
             var plugin = new PersistedAssemblyBuilder(new AssemblyName("TestPlugin"), typeof(object).Assembly);
             var module = plugin.DefineDynamicModule("TestPlugin");
@@ -56,7 +56,7 @@ namespace Tests
         [Fact]
         public void TestConsoleWithoutTestLibsSaysNoLibs()
         {
-            var dir = parts.Layout(("004_TestConsole", ""));
+            var dir = parts.Layout(("TestConsole", ""));
             var (code, output) = Parts.Run(Path.Combine(dir, "TestConsole.dll"));
             Assert.Contains("no libs", output);
             Assert.Equal(255, code);
@@ -65,7 +65,7 @@ namespace Tests
         [Fact]
         public void TestLibsBesideLauncherWinsOverLibs()
         {
-            var dir = parts.Layout(("004_TestConsole", ""), ("001_TestLibs", ""), ("003_TestLibs", "libs"));
+            var dir = parts.Layout(("TestConsole", ""), ("001_TestLibs", ""), ("TestLibs", "libs"));
             var (code, output) = Parts.Run(Path.Combine(dir, "TestConsole.dll"));
             Assert.DoesNotContain("MainEntry...", output);
             Assert.Equal(2, code);
@@ -74,7 +74,7 @@ namespace Tests
         [Fact]
         public void TestConsoleWithoutMainEntryTypeFails()
         {
-            var dir = parts.Layout(("004_TestConsole", ""));
+            var dir = parts.Layout(("TestConsole", ""));
             File.Copy(Path.Combine(dir, "TestConsole.dll"), Path.Combine(dir, "TestLibs.dll"));
             var (code, output) = Parts.Run(Path.Combine(dir, "TestConsole.dll"));
             Assert.Contains("Failed find type TestLibs.MainEntry in", output);
@@ -84,7 +84,7 @@ namespace Tests
         [Fact]
         public void TestConsoleWithRefRunsMainEntry()
         {
-            var (code, output) = Parts.Run(Path.Combine(parts.Published("002_TestConsoleWithRef"), "TestConsoleWithRef.dll"), "one", "two");
+            var (code, output) = Parts.Run(Path.Combine(parts.Published("TestConsoleWithRef"), "TestConsoleWithRef.dll"), "one", "two");
             Assert.Contains("MainEntry...", output);
             Assert.Equal(0, code);
         }

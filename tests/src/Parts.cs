@@ -15,7 +15,7 @@ namespace Tests
         public Parts()
         {
             var repo = Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(SourceFile())));
-            foreach (var part in new[] { "001_TestLibs", "002_TestConsoleWithRef", "003_TestLibs", "004_TestConsole", "TestPlugin" })
+            foreach (var part in new[] { "001_TestLibs", "TestConsoleWithRef", "TestLibs", "TestConsole", "TestPlugin" })
             {
                 var (code, output) = Run("publish", Path.Combine(repo, part), "-o", Published(part));
                 if (code != 0)
